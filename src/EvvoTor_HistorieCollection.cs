@@ -55,7 +55,7 @@ namespace ElveRo.Evvotor.Converter
 			try
 			{
 				// IP_ID goes in as a bound parameter, passed as its decimal string.
-				Q = db.Query("SELECT * FROM Historie WHERE IP_ID = ?", IP_ID.ToString());
+				Q = db.Query("SELECT * FROM Historie WHERE IP_ID = ?", new string[] { IP_ID.ToString() });
 			}
 			catch (System.Exception ex)
 			{
