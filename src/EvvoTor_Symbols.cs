@@ -35,9 +35,9 @@ namespace ElveRo.Evvotor.Converter
         public void readSymbols(string sqliteFileName, string symbolfilename, bool isP1) 
         {
             string filename = sqliteFileName;
-            // The path is cut after the last backslash so the symbol file is looked up beside the
-            // database file.
-            int i = filename.LastIndexOf("\\");
+            // The path is cut after the last directory separator so the symbol file is looked up
+            // beside the database file.
+            int i = filename.LastIndexOf(Path.DirectorySeparatorChar);
             if (i > 0)
             {
                 filename = filename.Remove(i + 1);
