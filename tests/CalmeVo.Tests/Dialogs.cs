@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -24,7 +25,9 @@ namespace CalmeVo.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        shown.Add(form.GetType().Name + ": " + form.Text + " " + string.Join(" ", Texts(form)));
+                        // Mono's message box draws its text instead of holding it in a control.
+                        var message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        shown.Add(form.GetType().Name + ": " + form.Text + " " + message?.GetValue(form) + string.Join(" ", Texts(form)));
                         form.Close();
                     }
                 };
