@@ -145,7 +145,7 @@ uintptr_t SendMessage(uintptr_t window, uint32_t message, uintptr_t wparam, uint
 
     if (message == RegisterWindowMessage("Saia52.FilePartOfDevice"))
     {
-        take_atom((uint16_t)wparam, file, sizeof file);
+        GlobalDeleteAtom((uint16_t)wparam);
         return exists(take_atom((uint16_t)(lparam >> 16), device, sizeof device));
     }
 

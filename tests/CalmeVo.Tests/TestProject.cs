@@ -94,13 +94,13 @@ namespace CalmeVo.Tests
 
         /// <summary>
         /// Starts the program as its command line does, from the folder of CalmeVo.exe where the
-        /// units file lies; the dialogs it opens are closed and kept in <see cref="Dialogs"/>.
+        /// units file lies; the dialogs it opens are closed and kept in <see cref="Shown"/>.
         /// </summary>
         public int Run(params string[] args)
         {
             Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(Program).Assembly.Location));
             int result = 0;
-            Shown = CalmeVo.Tests.Dialogs.Close(() => result = Program.Main(args));
+            Shown = Dialogs.Close(() => result = Program.Main(args));
             return result;
         }
 
