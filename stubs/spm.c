@@ -29,7 +29,7 @@
 
 typedef struct
 {
-    uint32_t dwData;
+    uintptr_t dwData;
     uint32_t cbData;
     const char *lpData;
 } COPYDATASTRUCT;

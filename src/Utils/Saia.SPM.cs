@@ -116,7 +116,7 @@ namespace ElveRo.Evvotor.Converter.Utils
 
             // Send message to SitePlan Manager
             COPYDATASTRUCT cds;
-            cds.dwData = (UInt32)appID;
+            cds.dwData = (UIntPtr)(UInt32)appID;
             // The length counts the characters plus a terminator, not bytes, so the receiver has
             // to agree on the character width used for lpData.
             cds.cbData = (UInt32)(sMessage.Length + 1);
@@ -197,7 +197,7 @@ namespace ElveRo.Evvotor.Converter.Utils
             COPYDATASTRUCT cds; 
             // The constant plus msgType selects the message kind: 0 for info, 1 for warning, 2 for
             // error, as used by the Log helpers above.
-            cds.dwData = (UInt32)(unchecked((UInt32)(-1431699456)) + msgType);           
+            cds.dwData = (UIntPtr)(UInt32)(unchecked((UInt32)(-1431699456)) + msgType);           
             cds.cbData = (UInt32)(sMessage.Length + 1);
             cds.lpData = sMessage;
 

@@ -67,7 +67,7 @@ namespace ElveRo.Evvotor.Converter.Utils
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 	public struct COPYDATASTRUCT
 	{
-		public uint dwData;
+		public UIntPtr dwData;
 		public uint cbData;
 		/// <summary>
 		/// Marshalled as an ANSI string pointer regardless of the Auto charset, so cbData must

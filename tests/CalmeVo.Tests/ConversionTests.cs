@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using ElveRo.Evvotor.Converter;
@@ -183,6 +184,29 @@ namespace CalmeVo.Tests
                 Assert.True(File.Exists(project.PathOf("Anl_BACnet.bnt")));
                 Assert.Contains("Error: <" + project.Bue + "> is not part of the project or SPM is not running", project.Log);
                 Assert.Contains("Error: Cannot add <" + project.PathOf("ElveRo.Evvotor.Converter.log") + "> to project", project.Log);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyUstTableIsReportedToTheProjectManager()
+        {
+            using (var project = new TestProject())
+            {
+                project.Point(1, "Temp", EvvoTor.TYP_ANALOG, EvvoTor.PCDUSE_INPUT).Execute("DELETE FROM Ust");
+
+                // Started as its own process: the manager's stand-in prints what it receives on that process's output.
+                string exe = typeof(Program).Assembly.Location;
+                var start = new ProcessStartInfo(exe, "\"" + project.Bue + "\"")
+                    { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(exe) };
+                using (var process = Process.Start(start))
+                {
+                    string output = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+
+                    Assert.Contains("SPM error: Error 1: " + project.Database + ": :\n", output);
+                    Assert.Equal(0, process.ExitCode);
+                }
+                Assert.DoesNotContain("DE 7", project.Bnt().Keys);
             }
         }
 
