@@ -66,15 +66,15 @@ namespace ElveRo.Evvotor.Converter
                     {
                         continue;
                     }
-                    // A line starting with max or min sets that section's limit; one without an
-                    // equals sign throws and ends reading.
-                    if (line.StartsWith("max", StringComparison.OrdinalIgnoreCase))
+                    // A line starting with max or min and holding an equals sign sets that section's
+                    // limit; one without it, such as min for minutes, is a dimension string.
+                    if (line.StartsWith("max", StringComparison.OrdinalIgnoreCase) && line.Contains("="))
                     {
                         string[] temp = line.Split(new char[] { '=' }, 2);
                         strings.BACnetMaxPresValue = temp[1].Trim().Trim(quotationmarks);
                         continue;
                     }
-                    if (line.StartsWith("min", StringComparison.OrdinalIgnoreCase))
+                    if (line.StartsWith("min", StringComparison.OrdinalIgnoreCase) && line.Contains("="))
                     {
                         string[] temp = line.Split(new char[] { '=' }, 2);
                         strings.BACnetMinPresValue = temp[1].Trim().Trim(quotationmarks);

@@ -158,17 +158,20 @@ namespace CalmeVo.Tests
         }
 
         [Fact]
-        public void DimensionMissingFromTheUnitsFileGivesNoUnits()
+        public void UnitsFileMapsDimensionsAndAMissingOneGivesNoUnits()
         {
             using (var project = new TestProject())
             {
-                project.Point(1, "Wind", EvvoTor.TYP_ANALOG, EvvoTor.PCDUSE_INPUT, "m/s");
+                project.Point(1, "Wind", EvvoTor.TYP_ANALOG, EvvoTor.PCDUSE_INPUT, "m/s")
+                       .Point(2, "Laufzeit", EvvoTor.TYP_ANALOG, EvvoTor.PCDUSE_INPUT, "min");
 
                 project.Run(project.Bue);
 
                 var ai = project.Bnt()["AI 1"];
                 Assert.Equal(new[] { "no-units", "-9999999.9", "9999999.9" }, new[] { ai["units"], ai["min-pres-value"], ai["max-pres-value"] });
                 Assert.Contains("Warning: Unit \"m/s\" not found, default to \"no-units\"", project.Log);
+                // A dimension that starts like a bound, "min" for minutes, is read as a dimension.
+                Assert.Equal("minutes", project.Bnt()["AI 2"]["units"]);
             }
         }
 
