@@ -25,11 +25,12 @@ namespace ElveRo.Evvotor.Converter
             UnitNo.add("");
             UnitNo.add(" ");
             m_Units.Add(UnitNo);
+            StreamReader sr = null;
             try
             {
                 // The units file is taken relative to the current directory, not the program
                 // directory.
-                var sr = new StreamReader(@".\ElveRo.Evvotor.Units.def", Encoding.UTF8);
+                sr = new StreamReader(@".\ElveRo.Evvotor.Units.def", Encoding.UTF8);
                 unitsFileName = ((FileStream) sr.BaseStream).Name;
                 BACnetObjectUtilsUnitStrings strings = null, keepstrings = null;
                 String line;
@@ -100,6 +101,13 @@ namespace ElveRo.Evvotor.Converter
                     // The logged file name differs from the one actually opened.
                     m_log.WriteLine("Error: Can't read from PG5 Unit definition File: <{0}>", @"ElveRo.Evvotor.Units.def");
                     m_log.WriteLine("Error: {0}", e.Message);
+                }
+            }
+            finally
+            {
+                if (sr != null)
+                {
+                    sr.Close();
                 }
             }
         }

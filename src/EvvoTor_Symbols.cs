@@ -46,9 +46,10 @@ namespace ElveRo.Evvotor.Converter
 
             int found = 0;
             bool bOk = true;
+            StreamReader sr = null;
             try
             {
-                var sr = new StreamReader(filename);
+                sr = new StreamReader(filename);
                 String textLine;
                 while ((textLine = sr.ReadLine()) != null)
                 {
@@ -85,6 +86,13 @@ namespace ElveRo.Evvotor.Converter
             {
                 m_logFileStream.WriteLine("Error: Can't read from <{0}> : {1}",
                     filename, e.Message);
+            }
+            finally
+            {
+                if (sr != null)
+                {
+                    sr.Close();
+                }
             }
             if (found == 0)
             {
