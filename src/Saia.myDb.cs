@@ -83,6 +83,7 @@ namespace ElveRo.Evvotor.Converter
                     cmd.Parameters.AddWithValue(null, parm);
 
             // Reader
+            using (cmd)
             using (SQLiteDataReader reader = cmd.ExecuteReader())
             {
                 // Liste der Ergebniszeilen
