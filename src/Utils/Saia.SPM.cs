@@ -100,7 +100,6 @@ namespace ElveRo.Evvotor.Converter.Utils
             UInt16 aLowWord = Win32Class.GlobalAddAtom(devicePath);
 
             // Send message to SitePlan Manager
-            Win32Class.GlobalAddAtom(fileName);
             UIntPtr ret = Win32Class.SendMessage(hSPM, msgFilePartOfDevice, (UIntPtr)(UInt32)aHighWord, (UIntPtr)((UInt32)aLowWord << 16));
 
             return (ret != UIntPtr.Zero);
