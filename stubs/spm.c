@@ -12,7 +12,8 @@
  * - "Saia52.FilePartOfDevice": non-zero when the device file exists;
  * - "Saia52.AddOrDeleteFile": prints the file, the device and the flags, and answers non-zero
  *   when the device file exists;
- * - WM_COPYDATA: prints the message with its kind, as the manager's message window would.
+ * - WM_COPYDATA: prints the message with its kind, as the manager's message window would, taking
+ *   cbData bytes of it as the copy between processes does.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -136,8 +137,8 @@ uintptr_t SendMessage(uintptr_t window, uint32_t message, uintptr_t wparam, uint
         static const char *kinds[] = { "message", "warning", "error" };
         uint32_t kind = data->dwData - SPM_MESSAGE_KIND;
         const char *text = data->lpData != NULL ? data->lpData : "";
-        size_t length = strlen(text);
-        printf("SPM %s: %s%s", kind < 3 ? kinds[kind] : "message", text,
+        size_t length = strnlen(text, data->cbData);
+        printf("SPM %s: %.*s%s", kind < 3 ? kinds[kind] : "message", (int)length, text,
                length > 0 && text[length - 1] == '\n' ? "" : "\n");
         fflush(stdout);
         return 1;

@@ -116,9 +116,8 @@ namespace ElveRo.Evvotor.Converter.Utils
             // Send message to SitePlan Manager
             COPYDATASTRUCT cds;
             cds.dwData = (UIntPtr)(UInt32)appID;
-            // The length counts the characters plus a terminator, not bytes, so the receiver has
-            // to agree on the character width used for lpData.
-            cds.cbData = (UInt32)(sMessage.Length + 1);
+            // The length counts the bytes of the ANSI form of lpData plus a terminator.
+            cds.cbData = (UInt32)(Encoding.Default.GetByteCount(sMessage) + 1);
             cds.lpData = sMessage;
 
             return Win32Class.SendMessageCOPYDATA(hSPM, WM_COPYDATA, UIntPtr.Zero, ref cds);
@@ -197,7 +196,7 @@ namespace ElveRo.Evvotor.Converter.Utils
             // The constant plus msgType selects the message kind: 0 for info, 1 for warning, 2 for
             // error, as used by the Log helpers above.
             cds.dwData = (UIntPtr)(UInt32)(unchecked((UInt32)(-1431699456)) + msgType);           
-            cds.cbData = (UInt32)(sMessage.Length + 1);
+            cds.cbData = (UInt32)(Encoding.Default.GetByteCount(sMessage) + 1);
             cds.lpData = sMessage;
 
             Win32Class.SendMessageCOPYDATA(hSPM, WM_COPYDATA, UIntPtr.Zero, ref cds);
