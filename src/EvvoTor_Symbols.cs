@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace ElveRo.Evvotor.Converter
 {
@@ -122,9 +123,9 @@ namespace ElveRo.Evvotor.Converter
             }
             foreach (string str in m_EvvotorSymbols)
             {
-                // Contains is a substring test, so an ID that is a prefix of a longer one can
-                // match that longer symbol.
-                if (str.Contains(name))
+                // The name matches only where no letter, digit or underscore follows it, so ID 1
+                // does not match the symbol of ID 10.
+                if (Regex.IsMatch(str, Regex.Escape(name) + @"(?!\w)"))
                 {
                     return name;
                 }
@@ -135,7 +136,7 @@ namespace ElveRo.Evvotor.Converter
                 string nameN = BuESgroup + "FBoxRef_" + infoPkt.Name;
                 foreach (string str in m_EvvotorSymbols)
                 {
-                    if (str.Contains(nameN))
+                    if (Regex.IsMatch(str, Regex.Escape(nameN) + @"(?!\w)"))
                     {
                         return nameN;
                     }
