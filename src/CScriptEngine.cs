@@ -83,8 +83,8 @@ namespace ElveRo.Evvotor.Converter
         }
 
         /// <summary>
-        /// Returns null when compilation throws or reports any error. Warnings alone do not fail
-        /// it, because TreatWarningsAsErrors is false.
+        /// Returns null, after printing why, when compilation throws or reports any error. Warnings
+        /// alone do not fail it, because TreatWarningsAsErrors is false.
         /// </summary>
         private Assembly Compile()
         {
@@ -104,8 +104,9 @@ namespace ElveRo.Evvotor.Converter
             Microsoft.CSharp.CSharpCodeProvider provider = new Microsoft.CSharp.CSharpCodeProvider();
                 cr = provider.CompileAssemblyFromFile(cp, m_filename);
             }
-            catch
+            catch (Exception e)
             {
+                Console.WriteLine(e.Message);
                 cr = null;
             }
 
@@ -116,6 +117,7 @@ namespace ElveRo.Evvotor.Converter
                     // errors on compilation
                     foreach (CompilerError err in cr.Errors)
                     {
+                        Console.WriteLine(err.ToString());
                     }
                 }
                 else
