@@ -789,15 +789,15 @@ namespace ElveRo.Evvotor.Converter
 			 */
 			switch(grenztyp)
 			{
-				case 1		: backnetobj.TextActive		 = "Normal";
+				case EvvoTor.GRENZWERT_TYP_LESS		: backnetobj.TextActive		 = "Normal";
 							  backnetobj.TextInActive	 = "Stoerung";
 					    	  break;
 
-				case 5		: backnetobj.TextActive		 = "Stoerung";
+				case EvvoTor.GRENZWERT_TYP_GREATER	: backnetobj.TextActive		 = "Stoerung";
 							  backnetobj.TextInActive	 = "Normal";
 					    	  break;
 
-				case 2: case 3: case 4:	// ByteField: 2 & 3 & 4
+				case EvvoTor.GRENZWERT_TYP_LESS_OR_EQUAL: case EvvoTor.GRENZWERT_TYP_EQUAL: case EvvoTor.GRENZWERT_TYP_GREATER_OR_EQUAL:
 							  // This tests low, which is the truncated original value, not the
 							  // corrected and possibly inverted high.
 							  if(low == 0)

@@ -124,7 +124,7 @@ namespace ElveRo.Evvotor.Converter
                 {
                     // Only types 1 to 5 are kept; other types are logged and left out of both
                     // generated files.
-                    if (ip.Typ >= 1 && ip.Typ <= 5)
+                    if (ip.Typ >= EvvoTor.TYP_P1_ANALOG_IMP && ip.Typ <= EvvoTor.TYP_P1_COUNTER)
                     {
                         // SortedList.Add throws on a duplicate IP_ID, so an ID shared by two
                         // subsystem ranges aborts the import.
@@ -154,10 +154,10 @@ namespace ElveRo.Evvotor.Converter
                 var st = "R";
                 switch (kvp.Value.Typ)
                 {
-                    case 3: case 4:
+                    case EvvoTor.TYP_P1_DIGITAL_IMP: case EvvoTor.TYP_P1_DIGITAL_OUT:
                         st = "F";
                         break;
-                    case 5:
+                    case EvvoTor.TYP_P1_COUNTER:
                         st = "C";
                         break;
                 }
