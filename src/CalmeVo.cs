@@ -379,20 +379,19 @@ namespace ElveRo.Evvotor.Converter
         int convAnalogTrending(EvvoTor_InformationsPunkt infoPkt, BACnetObject backnetobj)
 		{
 			double delta	= infoPkt.Delta;
-			int    delayb	= infoPkt.Intervall;
+			int    intervall	= infoPkt.Intervall;
 
 			// A trend log is created only when Delta or Intervall is positive. The trend log
 			// reuses IP_ID as its instance ID.
-			if(delta > 0.0 || delayb > 0)
+			if(delta > 0.0 || intervall > 0)
 			{
-				BACnetObject backnetTL = null;
-				backnetTL = new BACnetObject_TL(infoPkt.IP_ID, "TrendLog_" + infoPkt.IP_ID.ToString(), infoPkt.Name, null, false);
+				BACnetObject backnetTL = new BACnetObject_TL(infoPkt.IP_ID, "TrendLog_" + infoPkt.IP_ID.ToString(), infoPkt.Name, null, false);
 
 				backnetTL.RefObjectType     = backnetobj.ObjType;
 				backnetTL.RefObjectIndex    = backnetobj.ObjID.ToString();
 				backnetTL.RefObjectProperty = "present-value";
 				// For example, Intervall 60 gives "6000".
-				backnetTL.LogInterval       = (100 * delayb).ToString(); // BACnet Intervall in HundertstelSekunden
+				backnetTL.LogInterval       = (100 * intervall).ToString(); // BACnet Intervall in HundertstelSekunden
 				backnetTL.ClientCOVInc      = delta.ToString();
 				backnetTL.Alarming			= true;
                 // Class 50200 is created in CreateNotificationClass.
@@ -483,9 +482,9 @@ namespace ElveRo.Evvotor.Converter
 
 			foreach (string[] row in Q)
 			{
-				m_logFileStream.WriteLine("Version  : " + row[0].ToString());
-				m_logFileStream.WriteLine("Database : " + row[1].ToString());
-				m_logFileStream.WriteLine("Project  : " + row[2].ToString() + "\n");
+				m_logFileStream.WriteLine("Version  : " + row[0]);
+				m_logFileStream.WriteLine("Database : " + row[1]);
+				m_logFileStream.WriteLine("Project  : " + row[2] + "\n");
 			}
 
 
