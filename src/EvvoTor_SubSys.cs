@@ -25,14 +25,14 @@ namespace ElveRo.Evvotor.Converter
         /// <param name="dbFileName">Pfad zur Datenbankdatei</param>
         internal EvvoTor_SubSysCollection(string dbFileName)
         {
-            myDb bd = new myDb(dbFileName);
+            myDb db = new myDb(dbFileName);
             List<string[]> Q = null;
             // Open sits outside the try, so a failure to open propagates to the caller instead of
             // landing in ErrorMessage.
-            bd.Open();
+            db.Open();
             try
             {
-                Q = bd.Query("SELECT * FROM SubSys");
+                Q = db.Query("SELECT * FROM SubSys");
             }
             catch (Exception e)
             {
@@ -42,21 +42,21 @@ namespace ElveRo.Evvotor.Converter
             {
                 // The connection is closed before the rows are parsed, so init works only on the
                 // buffered result.
-                bd.Close();
+                db.Close();
             }
             init(Q);
         }
 
         internal EvvoTor_SubSysCollection(string dbFileName, bool bOwn) 
         {
-            myDb bd = new myDb(dbFileName);
+            myDb db = new myDb(dbFileName);
             List<string[]> Q = null;
-            bd.Open();
+            db.Open();
             try
             {
                 // bOwn true selects only the row with SubSys_ID 1; false selects all other rows,
                 // so the two calls split the table without overlap.
-                Q = bd.Query(bOwn ? "SELECT * FROM SubSys WHERE SubSys_ID == 1" : "SELECT * FROM SubSys WHERE SubSys_ID != 1");
+                Q = db.Query(bOwn ? "SELECT * FROM SubSys WHERE SubSys_ID == 1" : "SELECT * FROM SubSys WHERE SubSys_ID != 1");
             }
             catch (Exception e)
             {
@@ -64,7 +64,7 @@ namespace ElveRo.Evvotor.Converter
             }
             finally
             {
-                bd.Close();
+                db.Close();
             }
             init(Q);
         }

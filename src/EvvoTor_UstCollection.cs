@@ -64,18 +64,18 @@ namespace ElveRo.Evvotor.Converter
             if (Q == null)
                 return;
 
-            foreach (var a in Q)
+            foreach (var row in Q)
             {
                 // Columns are taken by position, so the Ust table must keep this column order; a
                 // non-numeric ID, state or cycle value throws.
-                var id = new EvvoTor_Ust
+                var ust = new EvvoTor_Ust
                 (
-                    Convert.ToInt32(a[0]),
-                    a[1], a[2], a[3], a[4], a[5],
-                    Convert.ToInt32(a[6]), a[7],
-                    Convert.ToInt32(a[8])
+                    Convert.ToInt32(row[0]),
+                    row[1], row[2], row[3], row[4], row[5],
+                    Convert.ToInt32(row[6]), row[7],
+                    Convert.ToInt32(row[8])
                 );
-                m_UstList.Add(id);
+                m_UstList.Add(ust);
             }
         }
 
