@@ -111,8 +111,7 @@ namespace ElveRo.Evvotor.Converter
                     {
                         // A NULL cell comes back as DBNull, whose ToString gives an empty string,
                         // so numeric conversion of it fails later in init.
-                        string s_item = item.ToString();
-                        s_row.SetValue(s_item, idx++);
+                        s_row[idx++] = item.ToString();
                     }
                     rows.Add(s_row);
                 }
