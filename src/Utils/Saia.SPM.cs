@@ -74,10 +74,7 @@ namespace ElveRo.Evvotor.Converter.Utils
             list[list.Count - 1] = list[list.Count - 2] + ".saia5pc";
 
             // Merge the fileName again
-            String devicePath = Misc.MergeFileName(list);
-
-            // Return the device path
-            return devicePath;
+            return Misc.MergeFileName(list);
         }
 
         public static Boolean IsFilePartOfDevice(String fileName)
@@ -179,8 +176,7 @@ namespace ElveRo.Evvotor.Converter.Utils
 
         private static UIntPtr FindSPMWindow()
         {
-            UIntPtr hSPM = Win32Class.FindWindow(SpmWClass, null);
-            return hSPM;
+            return Win32Class.FindWindow(SpmWClass, null);
         }
 
         private static Boolean SPGDisplayMessage(String sMessage, int msgType)
@@ -195,7 +191,7 @@ namespace ElveRo.Evvotor.Converter.Utils
             COPYDATASTRUCT cds; 
             // The constant plus msgType selects the message kind: 0 for info, 1 for warning, 2 for
             // error, as used by the Log helpers above.
-            cds.dwData = (UIntPtr)(UInt32)(unchecked((UInt32)(-1431699456)) + msgType);           
+            cds.dwData = (UIntPtr)(0xAAAA0000 + (UInt32)msgType);
             cds.cbData = (UInt32)(Encoding.Default.GetByteCount(sMessage) + 1);
             cds.lpData = sMessage;
 
