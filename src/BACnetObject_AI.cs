@@ -37,7 +37,7 @@ namespace ElveRo.Evvotor.Converter
         /// <returns>BACnetIniSection.</returns>
         public override BACnetIniSection createObject()
         {
-            var bacnetIniSection = new BACnetIniSection("AI " + (ObjID).ToString());
+            var bacnetIniSection = new BACnetIniSection("AI " + ObjID.ToString());
             bacnetIniSection.Add("object-name", ObjName);
             // The present value is read from the mapped symbol; RS(10.0) goes with the read-only
             // access used by the analog input.

@@ -37,7 +37,7 @@ namespace ElveRo.Evvotor.Converter
         /// <returns>BACnetIniSection.</returns>
         public override BACnetIniSection createObject()
         {
-            var bacnetIniSection = new BACnetIniSection("AV " + (ObjID).ToString());
+            var bacnetIniSection = new BACnetIniSection("AV " + ObjID.ToString());
             bacnetIniSection.Add("object-name", ObjName);
             // Unlike the analog input, the present value here is written with WS access.
             bacnetIniSection.Add("present-value", "%(" + PresentValue + ") || WS(10.0)");

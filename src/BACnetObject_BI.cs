@@ -37,7 +37,7 @@ namespace ElveRo.Evvotor.Converter
         /// <returns>BACnetIniSection.</returns>
         public override BACnetIniSection createObject()
         {
-            var bacnetIniSection = new BACnetIniSection("BI " + (ObjID).ToString());
+            var bacnetIniSection = new BACnetIniSection("BI " + ObjID.ToString());
             bacnetIniSection.Add("object-name", ObjName);
             bacnetIniSection.Add("present-value", "%(" + PresentValue + ") || R");
             bacnetIniSection.Add("description", Description + " || WP");

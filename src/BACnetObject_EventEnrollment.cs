@@ -30,7 +30,7 @@ namespace ElveRo.Evvotor.Converter
         public override BACnetIniSection createObject()
         {
             // The section name has no object type prefix, only placeholders before the ID.
-            var bacnetIniSection = new BACnetIniSection("?? " + (ObjID).ToString());
+            var bacnetIniSection = new BACnetIniSection("?? " + ObjID.ToString());
             bacnetIniSection.Add("object-name", ObjName);
             bacnetIniSection.Add("description", Description);
             // Only time-delay depends on alarming for this object.
