@@ -9,7 +9,7 @@ namespace ElveRo.Evvotor.Converter
     {
         private readonly List<BACnetObjectUtilsUnitStrings> m_Units;
         private readonly BACnetObjectUtilsUnitStrings UnitNo;
-        private readonly char[] lineseperator = new char[] { '#', ';' };
+        private readonly char[] commentMarkers = new char[] { '#', ';' };
         private readonly char[] quotationmarks = new char[] { '\"' };
         private readonly StreamWriter m_log;
         private string unitsFileName = "";
@@ -38,7 +38,7 @@ namespace ElveRo.Evvotor.Converter
                 while ((line = sr.ReadLine()) != null)
                 {
                     line = line.TrimStart();
-                    index = line.IndexOfAny(lineseperator);
+                    index = line.IndexOfAny(commentMarkers);
                     if (index != -1)
                     {
                         // Everything from the first # or semicolon on is a comment.
@@ -119,7 +119,7 @@ namespace ElveRo.Evvotor.Converter
             {
                 // The first matching section wins, so the no-units entry added first is checked
                 // before the file entries.
-                if (s.getBACnetUnit(dim))
+                if (s.hasEvvotorDim(dim))
                 {
                     return s;
                 }

@@ -65,7 +65,7 @@ namespace ElveRo.Evvotor.Converter
 			m_EvvotorDimStrings.Add(str);
 		}
 
-		public bool getBACnetUnit(string str)
+		public bool hasEvvotorDim(string str)
 		{
 			return m_EvvotorDimStrings.Contains(str);
 		}
