@@ -104,11 +104,11 @@ namespace ElveRo.Evvotor.Converter
             EvvoTor_SubSys ss;
 
             // Alle Zeilen durchlaufen
-            foreach (string[] query in Q)
+            foreach (string[] row in Q)
             {
                 // Expects at least eight columns in table order: five integer columns, then
                 // Anzeige, Bez and Ort; a non-numeric or short row throws here and is not caught.
-                ss = new EvvoTor_SubSys(Convert.ToInt32(query[0]), Convert.ToInt32(query[1]), Convert.ToInt32(query[2]), Convert.ToInt32(query[3]), Convert.ToInt32(query[4]), query[5], query[6], query[7]);
+                ss = new EvvoTor_SubSys(Convert.ToInt32(row[0]), Convert.ToInt32(row[1]), Convert.ToInt32(row[2]), Convert.ToInt32(row[3]), Convert.ToInt32(row[4]), row[5], row[6], row[7]);
                 m_SubSysList.Add(ss);
             }
         }

@@ -149,7 +149,7 @@ namespace ElveRo.Evvotor.Converter
             foreach (string[] item in Q)
             {
                 // Eine Meldung
-                EvvoTor_Meldungen st = new EvvoTor_Meldungen(
+                EvvoTor_Meldungen meldung = new EvvoTor_Meldungen(
                     Convert.ToInt32(item[0]),
                     Convert.ToInt32(item[1]),
                     Convert.ToInt32(item[2]),
@@ -161,7 +161,7 @@ namespace ElveRo.Evvotor.Converter
                     Convert.ToDouble(item[8]),
                     Convert.ToDouble(item[9]),
                     item[10]);
-                this.m_MeldungenList.Add(st);
+                this.m_MeldungenList.Add(meldung);
             }
         }
         #region IEnumerable<EvvoTor_Meldungen> Member
