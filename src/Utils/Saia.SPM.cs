@@ -97,7 +97,7 @@ namespace ElveRo.Evvotor.Converter.Utils
             UInt16 aLowWord = Win32Class.GlobalAddAtom(devicePath);
 
             // Send message to SitePlan Manager
-            UIntPtr ret = Win32Class.SendMessage(hSPM, msgFilePartOfDevice, (UIntPtr)(UInt32)aHighWord, (UIntPtr)((UInt32)aLowWord << 16));
+            UIntPtr ret = Win32Class.SendMessage(hSPM, msgFilePartOfDevice, (UIntPtr)aHighWord, (UIntPtr)((UInt32)aLowWord << 16));
 
             return (ret != UIntPtr.Zero);
         }
