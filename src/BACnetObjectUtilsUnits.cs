@@ -90,7 +90,6 @@ namespace ElveRo.Evvotor.Converter
                 {
                     m_Units.Remove(keepstrings);
                 }
-                sr.Close();
             }
             catch (Exception e)
             {

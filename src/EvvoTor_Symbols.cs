@@ -74,7 +74,6 @@ namespace ElveRo.Evvotor.Converter
                     m_EvvotorSymbols.Add(textLine);
                     found++;
                 }
-                sr.Close();
             }
             catch (FileNotFoundException e)
             {
